@@ -1,0 +1,87 @@
+using UnityEngine;
+
+using SkyVu.Common.Enums;
+using SkyVuEngine.SkyVuNetwork.Client.Entities;
+
+/// <summary>
+/// Debug screen drawn through immediate-mode GUI. It shows login and account creation while logged
+/// out, and buddy adding, the buddy list and pending requests once logged in.
+/// </summary>
+public class SkyvuNetworkLoginGUI : MonoBehaviour
+{
+    private string _gamerTag;
+    private string _password;
+    private string _buddyGamerTag;
+
+    private void Awake()
+    {
+        _gamerTag = "";
+        _password = "";
+        _buddyGamerTag = "";
+    }
+
+    private void OnGUI()
+    {
+        if (!SkyVuNetworkLogin.Instance.LoggedIn)
+        {
+            GUILayout.Label("GamerTag:");
+            _gamerTag = GUILayout.TextField(_gamerTag);
+
+            GUILayout.Label("Password:");
+            // The password field is a plain TextField, so the text is shown as typed.
+            _password = GUILayout.TextField(_password);
+
+            if (GUILayout.Button("Log In"))
+            {
+                SkyVuNetworkLogin.Instance.LoginUser(_gamerTag, _password);
+            }
+
+            if (GUILayout.Button("Create account"))
+            {
+                SkyVuNetworkLogin.Instance.CreateUser(_gamerTag, _password);
+            }
+        }
+        else
+        {
+            GUILayout.Label("you are logged in!");
+
+            if (GUILayout.Button("Log Out"))
+            {
+                SkyVuNetworkLogin.Instance.LogOut();
+            }
+
+            GUILayout.Label("Buddy:");
+            _buddyGamerTag = GUILayout.TextField(_buddyGamerTag);
+            if (GUILayout.Button("Add buddy"))
+            {
+                SkyVuNetworkLogin.Instance.AddBuddy(_buddyGamerTag, PrintStringMessage, PrintStringMessage);
+            }
+
+            GUILayout.Label("Buddies:");
+            foreach (BuddyListEntity buddy in SkyVuNetworkLogin.Instance.BuddyList)
+            {
+                GUILayout.Label(buddy.BuddyGamerTag);
+            }
+
+
+            GUILayout.Label("Buddy Requests:");
+            foreach (BuddyRequestEntity buddy in SkyVuNetworkLogin.Instance.BuddyRequests)
+            {
+                // Clicking a request only acts when its status is Sent, and it accepts the
+                // request. A request in any other status does nothing when clicked.
+                if (GUILayout.Button(buddy.RequesterGamerTag))
+                {
+                    if (buddy.BuddyRequestStatusId == (int)BuddyRequestStatus.Sent)
+                    {
+                        SkyVuManager.Instance.CurrentUserManager.UpdateBuddyRequest(buddy.BuddyRequestId, buddy.RequestedUserId, BuddyRequestStatus.Accepted, PrintStringMessage, PrintStringMessage);
+                    }
+                }
+            }
+        }       
+    }
+
+    private void PrintStringMessage(string message)
+    {
+        Debug.Log(message);
+    }
+}
