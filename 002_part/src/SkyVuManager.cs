@@ -2,11 +2,9 @@ using System;
 using UnityEngine;
 
 using SkyVu.Common.Enums;
-using SkyVu.Managers;
 using SkyVuEngine.Core;
 using SkyVuEngine.SkyVuNetwork.Client.Managers;
 using SkyVuEngine.SkyVuNetwork.Client.Entities;
-using SkyVuEngine.Core.File;
 
 /**
  *  Ease of accessing managers ( skyvu network, etc. ).

@@ -23,7 +23,7 @@ using SkyVuEngine.SkyVuNetwork.Client.Managers;
 public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
 {
     private const string FILE_NAME = "compiledgamedata";
-    private const string DATA_URL = "https://gamedata.example/datadev/";
+    private static readonly string DATA_URL = Environment.GetEnvironmentVariable("SKYVU_DATA_URL") ?? "https://gamedata.example/datadev/";
 
     #region Singleton
     private static SkyVuNetworkProxy _instance = null;
@@ -37,7 +37,7 @@ public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
     {
         get
         {
-            return "https://service.example";
+            return Environment.GetEnvironmentVariable("SKYVU_SERVICE_URL") ?? "https://service.example";
         }
     }
 

@@ -1,27 +1,48 @@
 using UnityEngine;
 
 using SkyVu.Common.Enums;
+using SkyVuEngine.Core;
 using SkyVuEngine.SkyVuNetwork.Client.Entities;
 
 /// <summary>
 /// Debug screen drawn through immediate-mode GUI. It shows login and account creation while logged
 /// out, and buddy adding, the buddy list and pending requests once logged in.
+/// A message handed to DisplayErrorMessage takes the screen until its button is clicked.
 /// </summary>
-public class SkyvuNetworkLoginGUI : MonoBehaviour
+public class SkyvuNetworkLoginGUI : MonoBehaviour, IDisplayMessage
 {
     private string _gamerTag;
     private string _password;
     private string _buddyGamerTag;
+    private string _message;
+    private string _messageButtonText;
 
     private void Awake()
     {
         _gamerTag = "";
         _password = "";
         _buddyGamerTag = "";
+        SkyVuNetworkLogin.Instance.AssignMessageDislayer(this);
+    }
+
+    public void DisplayErrorMessage(string message, string buttonText)
+    {
+        _message = message;
+        _messageButtonText = buttonText;
     }
 
     private void OnGUI()
     {
+        if (_message != null)
+        {
+            GUILayout.Label(_message);
+            if (GUILayout.Button(_messageButtonText))
+            {
+                _message = null;
+            }
+            return;
+        }
+
         if (!SkyVuNetworkLogin.Instance.LoggedIn)
         {
             GUILayout.Label("GamerTag:");

@@ -2,18 +2,18 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-using ObmeLorEngine.ObmeLorNetwork.Client.Managers;
-using ObmeLorEngine.ObmeLorNetwork.Client.Entities;
+using SkyVuEngine.SkyVuNetwork.Client.Managers;
+using SkyVuEngine.SkyVuNetwork.Client.Entities;
 
-using ObmeLor.Common.Enums;
-using ObmeLor.Common;
+using SkyVu.Common.Enums;
+using SkyVu.Common;
 
 using System.Xml.Serialization;
 using System.Linq;
 
-using ObmeLorEngine.Core;
+using SkyVuEngine.Core;
 
-public class ObmeLorNetworkLogin
+public class SkyVuNetworkLogin
 {
 	#region Declarations
 
@@ -23,7 +23,7 @@ public class ObmeLorNetworkLogin
 	/// <summary>
     /// Defines a delegate for handling a Error event
     /// </summary>
-    public delegate void OnErrorHandler(ObmeLorNetworkLogin sender, ErrorCodesArgs e);
+    public delegate void OnErrorHandler(SkyVuNetworkLogin sender, ErrorCodesArgs e);
 	
     /// <summary>
     /// An event when there's an error.
@@ -55,17 +55,17 @@ public class ObmeLorNetworkLogin
 	#endregion
 
 	#region Singleton
-    private static ObmeLorNetworkLogin _instance;
-    public static ObmeLorNetworkLogin Instance
+    private static SkyVuNetworkLogin _instance;
+    public static SkyVuNetworkLogin Instance
     {
         get
         {
-			_instance = _instance ?? new ObmeLorNetworkLogin();
+			_instance = _instance ?? new SkyVuNetworkLogin();
             return _instance;
         }
     }
     
-	private ObmeLorNetworkLogin()
+	private SkyVuNetworkLogin()
 	{
 		_loggedIn = false;
 		_userEntity = new UserEntity ();
@@ -118,7 +118,7 @@ public class ObmeLorNetworkLogin
 		_userEntity.GamerTag = gamerTag;
 		_userEntity.Catalog = password;
 
-		ObmeLorManager.Instance.CurrentUserManager.GetUser(gamerTag, ObmeLorNetworkProxy.Instance, 
+		SkyVuManager.Instance.CurrentUserManager.GetUser(gamerTag, SkyVuNetworkProxy.Instance, 
 		                                                 userEntity => 
 		      {
 													      if (userEntity == null)
@@ -128,7 +128,7 @@ public class ObmeLorNetworkLogin
 													      }
 			                                                else
 													      {
-															ObmeLorManager.Instance.CurrentUserManager.CurrentUser = userEntity;
+															SkyVuManager.Instance.CurrentUserManager.CurrentUser = userEntity;
 
 															LoginUser(userEntity.UserId, password);
 													      }
@@ -149,12 +149,12 @@ public class ObmeLorNetworkLogin
 				
 		_userEntity.Catalog = password;
 
-		ObmeLorManager.Instance.CurrentUserManager.LoginUser_ObmeLor(
+		SkyVuManager.Instance.CurrentUserManager.LoginUser_SkyVu(
 			userId, 
 			password, 
 			json => 
 			{
-				ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = userId;
+				SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = userId;
 
 	            LoginRequestCompleted(json); 
             }, 
@@ -174,7 +174,7 @@ public class ObmeLorNetworkLogin
         _userEmail = email;
         _userEntity.Catalog = password;
 
-        ObmeLorManager.Instance.CurrentUserManager.GetUserIdByCategory(AccountTypes.Email, 
+        SkyVuManager.Instance.CurrentUserManager.GetUserIdByCategory(AccountTypes.Email, 
                                                                      userId =>
                                                       {  
 
@@ -197,7 +197,7 @@ public class ObmeLorNetworkLogin
 			return;
 		}
 
-		ObmeLorManager.Instance.CurrentUserManager.LoginUser_OAuth(
+		SkyVuManager.Instance.CurrentUserManager.LoginUser_OAuth(
 			email,
 			Facebook.instance.accessToken,
 			AccountTypes.Facebook,
@@ -214,7 +214,7 @@ public class ObmeLorNetworkLogin
             return;
         }
 
-        ObmeLorManager.Instance.CurrentUserManager.LoginUser_OAuth(
+        SkyVuManager.Instance.CurrentUserManager.LoginUser_OAuth(
             userId,
             Facebook.instance.accessToken,
             AccountTypes.Facebook,
@@ -240,7 +240,7 @@ public class ObmeLorNetworkLogin
 		{
 			if (userId > 0 && !string.IsNullOrEmpty(cat) && !string.IsNullOrEmpty(gamerTag))
 			{
-				ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
+				SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
 				CurrentUser.GamerTag = gamerTag;
 
 				LoginUser (userId, cat);
@@ -253,29 +253,29 @@ public class ObmeLorNetworkLogin
 		}
 		else
         {
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
-            ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog = serverCat;
-            ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = userId;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
+            SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog = serverCat;
+            SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = userId;
 			_userEntity.Catalog = cat;
 
 			CompleteSuccessfulLogin();
 
-			var proxy = ObmeLorNetworkProxy.Instance;
+			var proxy = SkyVuNetworkProxy.Instance;
 
 			var category = new CategoryEntity 
 			{
-				DeviceSerial = ObmeLorManager.Instance.DeviceSerial,
-				Version = ObmeLorManager.Instance.GameVersion,
+				DeviceSerial = SkyVuManager.Instance.DeviceSerial,
+				Version = SkyVuManager.Instance.GameVersion,
 				AccountType = (int)AccountTypes.Email,
-				GameId = (int)ObmeLorManager.Instance.Game,
-				Catalog = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog,
-				AccountToken = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog,
-				UserId = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId
+				GameId = (int)SkyVuManager.Instance.Game,
+				Catalog = SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog,
+				AccountToken = SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog,
+				UserId = SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId
 			};
 
 			proxy.CallService(Services.UserLogin, category, json => 
 			{
-				var result = ObmeLorNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
+				var result = SkyVuNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
 				if(result != null)
 				{
 					LoginRewardName = result.Aux1;
@@ -290,7 +290,7 @@ public class ObmeLorNetworkLogin
 	#region private functions
 	private void LoginRequestCompleted(string json)
 	{
-		CategoryEntity errorEnt = ObmeLorNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
+		CategoryEntity errorEnt = SkyVuNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
 		
 		if (errorEnt != null)
 		{
@@ -298,12 +298,12 @@ public class ObmeLorNetworkLogin
 			{
 				ErrorCodesArgs errorArgs = new ErrorCodesArgs();
 				
-				errorArgs.ec = (ObmeLor.Common.Enums.ErrorCodes)errorEnt.ErrorCode;
+				errorArgs.ec = (SkyVu.Common.Enums.ErrorCodes)errorEnt.ErrorCode;
 				
 				if (OnError != null)
 					OnError(this, errorArgs);
 
-				Debug.Log ("Could not log in: " + (ObmeLor.Common.Enums.ErrorCodes)errorEnt.ErrorCode);
+				Debug.Log ("Could not log in: " + (SkyVu.Common.Enums.ErrorCodes)errorEnt.ErrorCode);
 			}
 			else if(!string.IsNullOrEmpty(errorEnt.Catalog))
 			{
@@ -311,7 +311,7 @@ public class ObmeLorNetworkLogin
 
 				PlayerPrefs.SetString("ObmeLorServerCat", errorEnt.Catalog);
 
-				ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Populate(json);
+				SkyVuManager.Instance.CurrentUserManager.CurrentUser.Populate(json);
 
 				LoginRewardName = errorEnt.Aux1;
 
@@ -337,7 +337,7 @@ public class ObmeLorNetworkLogin
 	{		
 		ErrorCodesArgs errorArgs = new ErrorCodesArgs ();
 		int? parsedCode = Parsers.ParseInt(json);
-		errorArgs.ec = (ObmeLor.Common.Enums.ErrorCodes)(parsedCode ?? (int)ErrorCodes.ParseError);
+		errorArgs.ec = (SkyVu.Common.Enums.ErrorCodes)(parsedCode ?? (int)ErrorCodes.ParseError);
 
 		if (OnError != null) {
 			OnError(this, errorArgs);
@@ -379,9 +379,9 @@ public class ObmeLorNetworkLogin
 	
 	public void CompleteSuccessfulLogin()
 	{
-        _userEntity.UserId = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId;
+        _userEntity.UserId = SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId;
 
-        ObmeLorManager.Instance.CurrentUserManager.CurrentUser.DeviceSerial = ObmeLorManager.Instance.DeviceSerial;
+        SkyVuManager.Instance.CurrentUserManager.CurrentUser.DeviceSerial = SkyVuManager.Instance.DeviceSerial;
 
 		_loggedIn = true;
 
@@ -403,7 +403,7 @@ public class ObmeLorNetworkLogin
 		if (string.IsNullOrEmpty (_userEntity.GamerTag))
 		{
 			_userEntity.GamerTag = _userEmail; //Email used to make a userName
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = _userEmail;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = _userEmail;
 		}
 
 
@@ -421,9 +421,9 @@ public class ObmeLorNetworkLogin
             _userEntity.GamerTag = ent.GamerTag;
             _userEntity.UserId = ent.UserId;
 
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = ent.GamerTag;
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = ent.UserId;
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.DeviceSerial = ObmeLorManager.Instance.DeviceSerial;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = ent.GamerTag;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = ent.UserId;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.DeviceSerial = SkyVuManager.Instance.DeviceSerial;
             
 			CompleteSuccessfulLogin();
         }
@@ -436,13 +436,13 @@ public class ObmeLorNetworkLogin
 			return;
 		}
 
-		ObmeLorNetworkProxy.Instance.CallService (Services.ValidLogin, 
+		SkyVuNetworkProxy.Instance.CallService (Services.ValidLogin, 
 			new GeneralMessageEntity
             {
-                UserId = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId,
-                Catalog = ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog,
-                DeviceSerial = ObmeLorManager.Instance.DeviceSerial,
-                Version = ObmeLorManager.Instance.GameVersion
+                UserId = SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId,
+                Catalog = SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog,
+                DeviceSerial = SkyVuManager.Instance.DeviceSerial,
+                Version = SkyVuManager.Instance.GameVersion
             },
 			json => 
 			{
@@ -494,7 +494,7 @@ public class ObmeLorNetworkLogin
 		_userEntity.GamerTag = gamerTag;
 		_userEntity.Catalog = password;
 
-		ObmeLorManager.Instance.CurrentUserManager.CreateUser(gamerTag, password, 
+		SkyVuManager.Instance.CurrentUserManager.CreateUser(gamerTag, password, 
 		                  (string message) => 
                           {
                               SuccessfulCreateUser(message, AccountTypes.Email);
@@ -517,7 +517,7 @@ public class ObmeLorNetworkLogin
 		_userEntity.Catalog = password;
 
         successCallback = successCallback + LoginRequestCompleted;
-		ObmeLorManager.Instance.CurrentUserManager.CreateUser(gamerTag, password, 
+		SkyVuManager.Instance.CurrentUserManager.CreateUser(gamerTag, password, 
 		                  (string message) => 
                           {
                               SuccessfulCreateUser(message, email, AccountTypes.Email, null);
@@ -546,12 +546,12 @@ public class ObmeLorNetworkLogin
 			OnCreateAccountSuccess();
 		}
 
-		ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = (int)Parsers.ParseInt (json);
+		SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = (int)Parsers.ParseInt (json);
 
-		ObmeLorManager.Instance.CurrentUserManager.CreateAccount(
+		SkyVuManager.Instance.CurrentUserManager.CreateAccount(
 			GetUniqueUserID() + "@obmelor.example",
 			accountType,
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId.ToString(),
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId.ToString(),
 			(int message) => 
 			{
 				Debug.Log(message);
@@ -559,8 +559,8 @@ public class ObmeLorNetworkLogin
 				if (Parsers.ParseInt(message) != null)
 				{
 					LoginUser(
-                        ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId, 
-						ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog);
+                        SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId, 
+						SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog);
 				}
 				else
 				{
@@ -575,19 +575,19 @@ public class ObmeLorNetworkLogin
 	
     private void SuccessfulCreateUser(string json, string email, AccountTypes accountType, Action<string> failureCallback = null)
     {
-         ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = (int)Parsers.ParseInt (json);
+         SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = (int)Parsers.ParseInt (json);
 
-		ObmeLorManager.Instance.CurrentUserManager.CreateAccount(
+		SkyVuManager.Instance.CurrentUserManager.CreateAccount(
             email,
             accountType,
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId.ToString(),
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId.ToString(),
 			(int message) => 
 			{
 				if (Parsers.ParseInt(message) != null)
 				{
                     LoginUser(
-                        ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId, 
-                        ObmeLorManager.Instance.CurrentUserManager.CurrentUser.Catalog);
+                        SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId, 
+                        SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog);
 				}
 				else
 				{
@@ -633,7 +633,7 @@ public class ObmeLorNetworkLogin
 		{
 			foreach(BuddyListEntity bl in buddyList)
 			{
-                bl.UserId = bl.BigId == ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId ? bl.SmallId : bl.BigId;
+                bl.UserId = bl.BigId == SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId ? bl.SmallId : bl.BigId;
 			}
 
 			_buddyList = buddyList;
@@ -646,7 +646,7 @@ public class ObmeLorNetworkLogin
         
         if (buddyListEntity != null)
         {
-			ObmeLorManager.Instance.CurrentUserManager.DeleteBuddyList(buddyListEntity, message =>
+			SkyVuManager.Instance.CurrentUserManager.DeleteBuddyList(buddyListEntity, message =>
                                     {  
 				                        _buddyList.Remove(buddyListEntity);
 
@@ -668,7 +668,7 @@ public class ObmeLorNetworkLogin
 		
 		if (buddyListEntity != null)
 		{
-			ObmeLorManager.Instance.CurrentUserManager.DeleteBuddyList (buddyListEntity, message =>
+			SkyVuManager.Instance.CurrentUserManager.DeleteBuddyList (buddyListEntity, message =>
 			{  
 			
 				_buddyList.Remove(buddyListEntity);
@@ -698,12 +698,12 @@ public class ObmeLorNetworkLogin
     
     public void AddBuddy(string gamerTag, Action<string> success = null, Action<string> failure = null)
     {
-		ObmeLorManager.Instance.CurrentUserManager.GetUser (gamerTag, 
+		SkyVuManager.Instance.CurrentUserManager.GetUser (gamerTag, 
 		                                                  userEntity => 
                   {
 	                    if (userEntity != null)
 	                    {
-						ObmeLorManager.Instance.CurrentUserManager.CreateBuddy (
+						SkyVuManager.Instance.CurrentUserManager.CreateBuddy (
 							userEntity.UserId, 
 									success, 
 									failure);
@@ -757,7 +757,7 @@ public class ObmeLorNetworkLogin
 	// Reguest desired user data
 	private void RequestUserData()
 	{
-		ObmeLorManager.Instance.CurrentUserManager.GetBatchedUserData(
+		SkyVuManager.Instance.CurrentUserManager.GetBatchedUserData(
 			batchedDataEntity => 
 		{
                 PopulateUserData(batchedDataEntity);
@@ -797,13 +797,13 @@ public class ObmeLorNetworkLogin
 			{
 				Debug.Log("failed to get batched user data " + message);
 
-				ObmeLorManager.Instance.CurrentUserManager.GetBuddyList (
+				SkyVuManager.Instance.CurrentUserManager.GetBuddyList (
 					list => 
 					{
 						LoadBuddyList (list);
 					}, null);
 
-				ObmeLorManager.Instance.CurrentUserManager.GetBuddyRequests (
+				SkyVuManager.Instance.CurrentUserManager.GetBuddyRequests (
 					list => 
 					{
 						_buddyRequest = list;
@@ -820,9 +820,9 @@ public class ObmeLorNetworkLogin
 
 	private void GetCurrentUserGamerTag()
 	{
-		ObmeLorManager.Instance.CurrentUserManager.GetUser(
+		SkyVuManager.Instance.CurrentUserManager.GetUser(
 			_userEntity.UserId, 
-			ObmeLorNetworkProxy.Instance, 
+			SkyVuNetworkProxy.Instance, 
 			userEnt => 
 			{
 				if (userEnt != null)
@@ -840,7 +840,7 @@ public class ObmeLorNetworkLogin
 	public void SetGamerTag (string gamerTag)
 	{
 		_userEntity.GamerTag = gamerTag;
-		ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
+		SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = gamerTag;
 		
 		PlayerPrefs.SetString ("ObmeLorUserName", gamerTag);
 	}
@@ -891,10 +891,10 @@ public class ObmeLorNetworkLogin
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
 
-		if(ObmeLorManager.Instance.CurrentUserManager.CurrentUser != null)
+		if(SkyVuManager.Instance.CurrentUserManager.CurrentUser != null)
 		{
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.UserId = UserManager.AnonymousUser.UserId;
-			ObmeLorManager.Instance.CurrentUserManager.CurrentUser.GamerTag = string.Empty;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = UserManager.AnonymousUser.UserId;
+			SkyVuManager.Instance.CurrentUserManager.CurrentUser.GamerTag = string.Empty;
 		}
 		
 		if (UserLoggedOutEvent != null)

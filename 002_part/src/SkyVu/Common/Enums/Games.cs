@@ -1,0 +1,7 @@
+namespace SkyVu.Common.Enums
+{
+    public enum Games
+    {
+        BattleBearsUltimate = 1
+    }
+}

@@ -1,0 +1,6 @@
+namespace SkyVuEngine.SkyVuNetwork.Client.Entities
+{
+    public class CompiledGameDataEntity : BaseEntity
+    {
+    }
+}

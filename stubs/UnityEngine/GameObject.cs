@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine: Object, MonoBehaviour, GameObject and SerializeField, with only
+// what the game's files call. Components get their messages from EngineLoop.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        /// <summary>
+        /// The stand-in loads no scenes, so every object already lives until the program ends.
+        /// </summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+        }
+    }
+
+    public class MonoBehaviour : Object
+    {
+        internal bool started;
+
+        public GameObject gameObject { get; internal set; }
+
+        /// <summary>
+        /// Runs the routine to its first yield at once, then once a frame.
+        /// </summary>
+        public void StartCoroutine(IEnumerator routine)
+        {
+            EngineLoop.StartCoroutine(routine);
+        }
+    }
+
+    public class GameObject : Object
+    {
+        public string name;
+
+        public GameObject(string name)
+        {
+            this.name = name;
+        }
+
+        /// <summary>
+        /// Makes the component and calls its Awake at once, as Unity does.
+        /// </summary>
+        public T AddComponent<T>() where T : MonoBehaviour, new()
+        {
+            T component = new T();
+            component.gameObject = this;
+            EngineLoop.Components.Add(component);
+            EngineLoop.Send(component, "Awake");
+            return component;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SerializeField : Attribute
+    {
+    }
+}
