@@ -32,7 +32,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start for new components, Update, the waiting coroutines, then OnGUI.
+        /// One frame: Start for new components, Update, the waiting coroutines, then OnGUI: once
+        /// for the typed input, if any, and once to draw the screen.
         /// </summary>
         public static void Frame()
         {
@@ -53,6 +54,11 @@ namespace UnityEngine
                 {
                     _coroutines.Remove(routine);
                 }
+            }
+            if (GUILayout.HasInput)
+            {
+                SendAll("OnGUI");
+                GUILayout.EndPass();
             }
             SendAll("OnGUI");
             GUILayout.EndPass();

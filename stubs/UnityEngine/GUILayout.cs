@@ -15,6 +15,11 @@ namespace UnityEngine
 
         internal static string Shown = string.Empty;
 
+        internal static bool HasInput
+        {
+            get { return _inputControl != 0; }
+        }
+
         public static void Label(string text)
         {
             _pass.AppendLine(text);
