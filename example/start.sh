@@ -4,7 +4,7 @@
 set -eu
 cd "$(dirname "$0")/.."
 PORT=${PORT:-5080}
-dotnet build SkyVu.slnx -v q -nologo >/dev/null
+dotnet build SkyVu.slnx -v q -nologo -clp:ErrorsOnly
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$PORT" &
 SERVER=$!
 trap 'kill $SERVER' EXIT
