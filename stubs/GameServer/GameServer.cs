@@ -114,11 +114,6 @@ public class GameServer
         new Thread(Serve) { IsBackground = true }.Start();
     }
 
-    public void Stop()
-    {
-        _listener.Close();
-    }
-
     private void Serve()
     {
         while (_listener.IsListening)

@@ -32,11 +32,8 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        public string name;
-
         public GameObject(string name)
         {
-            this.name = name;
         }
 
         /// <summary>
