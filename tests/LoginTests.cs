@@ -120,10 +120,18 @@ public class LoginTests : GameTest
         Run();
         Assert.False(Login.LoggedIn);
 
+        // The user is made, but its e-mail account is refused: the caller hears of it.
+        string failure = null;
+        Login.CreateUser("e" + Guid.NewGuid().ToString("N").Substring(0, 10), email, "pw", null, message => failure = message);
+        Run();
+        Assert.False(Login.LoggedIn);
+        Assert.Equal(((int)ErrorCodes.Account_EmailTaken).ToString(), failure);
+
         Login.GenerateUser();
         Run();
         Assert.True(Login.LoggedIn);
         Assert.StartsWith("anon", Users.CurrentUser.GamerTag);
+        Assert.Equal("0", PlayerPrefs.GetString("AnonymousUser"));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -17,6 +18,20 @@ public class ServiceTests : GameTest
 
         FieldInfo wasSet = typeof(TimeManager).GetField("_realtimeWasSet", BindingFlags.NonPublic | BindingFlags.Instance);
         Assert.True((bool)wasSet.GetValue(TimeManager.Instance));
+        Assert.InRange(TimeManager.Instance.CurrentTime(), DateTime.Now.AddSeconds(-2), DateTime.Now.AddSeconds(2));
+
+        // On a device whose calendar can't read the reply, the earlier server time stays.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+        try
+        {
+            TimeManager.Instance.UpdateRealtimeFromSN();
+            Run();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.InRange(TimeManager.Instance.CurrentTime(), DateTime.Now.AddSeconds(-2), DateTime.Now.AddSeconds(2));
     }
 
@@ -81,6 +96,32 @@ public class ServiceTests : GameTest
         manager.CurrentDataTrackingManager.SessionStartTime = before;
         EngineLoop.Quit();
         Assert.NotEqual(before, manager.CurrentDataTrackingManager.SessionStartTime);
+    }
+
+    [Fact]
+    public void SceneLoadedAgain_KeepsTheFirstManagerAndScreen_AndLogsInNoMore()
+    {
+        NewUser("pw");
+        SkyVuManager manager = SkyVuManager.Instance;
+        int loggedIn = 0;
+        Action count = () => loggedIn++;
+        Login.UserLoggedInEvent += count;
+        try
+        {
+            Program.BuildScene();
+            Run();
+        }
+        finally
+        {
+            Login.UserLoggedInEvent -= count;
+        }
+
+        Assert.Same(manager, SkyVuManager.Instance);
+        Assert.Equal(0, loggedIn);
+        Login.HandleServiceError("not a code");
+        Type("");
+        Assert.Contains("Error: Unknown error.", EngineLoop.Screen);
+        Type("1");
     }
 
     private static string Call<T>(Services service, T entity) where T : BaseEntity

@@ -240,11 +240,16 @@ public class SkyVuManager : GameManager
     #region MonoBehavior methods
     private void Awake()
     {
-        // Only the first SkyVuManager becomes the instance. Later copies still call
-        // DontDestroyOnLoad and stay alive.
+        // Only the first SkyVuManager becomes the instance. A later copy, from the scene loaded
+        // again, is destroyed with its GameObject before it starts.
         if (_instance == null)
         {
             _instance = this;
+        }
+        else
+        {
+            Destroy(this.gameObject);
+            return;
         }
 
         DontDestroyOnLoad(this.gameObject);

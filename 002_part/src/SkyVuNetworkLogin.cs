@@ -328,7 +328,7 @@ public class SkyVuNetworkLogin
 
 		if(LoginRequestCompletedEvent != null)
 		{
-			LoginRequestCompletedEvent(errorEnt.ErrorCode);
+			LoginRequestCompletedEvent(errorEnt != null ? errorEnt.ErrorCode : (int)ErrorCodes.ParseError);
 		}
 		
 		Debug.Log("login request completed: " + json);
@@ -516,11 +516,11 @@ public class SkyVuNetworkLogin
 		_userEntity.GamerTag = gamerTag;
 		_userEntity.Catalog = password;
 
-        successCallback = successCallback + LoginRequestCompleted;
+        successCallback = LoginRequestCompleted + successCallback;
 		SkyVuManager.Instance.CurrentUserManager.CreateUser(gamerTag, password, 
 		                  (string message) => 
                           {
-                              SuccessfulCreateUser(message, email, AccountTypes.Email, null);
+                              SuccessfulCreateUser(message, email, AccountTypes.Email, successCallback, failureCallback);
 
                           }, 
 		                  (int message) => 
@@ -573,7 +573,7 @@ public class SkyVuNetworkLogin
 			});
 	}
 	
-    private void SuccessfulCreateUser(string json, string email, AccountTypes accountType, Action<string> failureCallback = null)
+    private void SuccessfulCreateUser(string json, string email, AccountTypes accountType, Action<string> successCallback, Action<string> failureCallback = null)
     {
          SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId = (int)Parsers.ParseInt (json);
 
@@ -585,9 +585,11 @@ public class SkyVuNetworkLogin
 			{
 				if (Parsers.ParseInt(message) != null)
 				{
-                    LoginUser(
+                    SkyVuManager.Instance.CurrentUserManager.LoginUser_SkyVu(
                         SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId, 
-                        SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog);
+                        SkyVuManager.Instance.CurrentUserManager.CurrentUser.Catalog,
+                        successCallback,
+                        LoginRequestFailed);
 				}
 				else
 				{

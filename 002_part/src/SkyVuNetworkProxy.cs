@@ -453,24 +453,34 @@ public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
             yield break;
         }
         
-        using (MemoryStream inStream = new MemoryStream(www.bytes))
+        try
         {
-            using (MemoryStream outStream = new MemoryStream())
+            using (MemoryStream inStream = new MemoryStream(www.bytes))
             {
-                Compression.DecompressFileLZMA(inStream, outStream);
-                // GetBuffer returns the whole internal array, which can be larger than the data
-                // written to it. Limiting the read to Length keeps trailing zero bytes out of the
-                // JSON.
-                string json = System.Text.Encoding.UTF8.GetString(outStream.GetBuffer(), 0, (int)outStream.Length);
-
-                if (!string.IsNullOrEmpty(json))
+                using (MemoryStream outStream = new MemoryStream())
                 {
-                    CompiledGameDataEntity entity = new CompiledGameDataEntity();
-                    if (entity.Populate(_standardEncryption.Decrypt(json)))
+                    Compression.DecompressFileLZMA(inStream, outStream);
+                    // GetBuffer returns the whole internal array, which can be larger than the data
+                    // written to it. Limiting the read to Length keeps trailing zero bytes out of the
+                    // JSON.
+                    string json = System.Text.Encoding.UTF8.GetString(outStream.GetBuffer(), 0, (int)outStream.Length);
+
+                    if (!string.IsNullOrEmpty(json))
                     {
-                        if (success != null)
+                        CompiledGameDataEntity entity = new CompiledGameDataEntity();
+                        if (entity.Populate(_standardEncryption.Decrypt(json)))
                         {
-                            success(entity);
+                            if (success != null)
+                            {
+                                success(entity);
+                            }
+                        }
+                        else
+                        {
+                            if (failure != null)
+                            {
+                                failure();
+                            }
                         }
                     }
                     else
@@ -481,13 +491,15 @@ public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
                         }
                     }
                 }
-                else
-                {
-                    if (failure != null)
-                    {
-                        failure();
-                    }
-                }
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.LogError("Failed to read compiled game data: " + e.Message);
+
+            if (failure != null)
+            {
+                failure();
             }
         }
     }

@@ -22,6 +22,13 @@ public class SkyvuNetworkLoginGUI : MonoBehaviour, IDisplayMessage
         _gamerTag = "";
         _password = "";
         _buddyGamerTag = "";
+    }
+
+    /// <summary>
+    /// Handed in at Start, which a copy destroyed with its scene's SkyVuManager never reaches.
+    /// </summary>
+    private void Start()
+    {
         SkyVuNetworkLogin.Instance.AssignMessageDislayer(this);
     }
 

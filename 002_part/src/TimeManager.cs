@@ -41,7 +41,9 @@ public static TimeManager Instance {
         // returning the device clock, and a failure keeps any earlier server time.
         SkyVuNetworkProxy.Instance.CallService(Services.TimeStamp,
             (successString) => {
-                if(DateTime.TryParse(successString, out _realtime)) {
+                DateTime realtime;
+                if(DateTime.TryParse(successString, out realtime)) {
+                    _realtime = realtime;
                     // Recorded with the parsed time so elapsed time is measured from the response.
                     // Example: server 12:00:00 stored at startup 30.0 s gives 12:01:05.5 when
                     // called at 95.5 s.

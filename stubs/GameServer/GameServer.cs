@@ -184,6 +184,10 @@ public class GameServer
                 return AddUser(newUser.GamerTag, newUser.Catalog).Id.ToString();
             case Services.CreateAccount:
                 CategoryEntity account = JsonConvert.DeserializeObject<CategoryEntity>(json);
+                if (FindAccount(account.AccountType, account.Category) != null)
+                {
+                    return Fail(ErrorCodes.Account_EmailTaken);
+                }
                 return AddAccount(account.UserId, account.AccountType, account.Category).Id.ToString();
             case Services.GetUserIdByCategory:
                 CategoryEntity category = JsonConvert.DeserializeObject<CategoryEntity>(json);

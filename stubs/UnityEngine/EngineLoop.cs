@@ -32,11 +32,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start for new components, Update, the waiting coroutines, then OnGUI: once
-        /// for the typed input, if any, and once to draw the screen.
+        /// One frame: destroyed GameObjects' components leave, Start for new components, Update,
+        /// the waiting coroutines, then OnGUI: once for the typed input, if any, and once to draw
+        /// the screen.
         /// </summary>
         public static void Frame()
         {
+            Components.RemoveAll(component => component.gameObject.destroyed);
             IEnumerator[] waiting = _coroutines.ToArray();
             foreach (MonoBehaviour component in Components.ToArray())
             {

@@ -7,6 +7,17 @@ namespace UnityEngine
 {
     public class Object
     {
+        internal bool destroyed;
+
+        /// <summary>
+        /// A destroyed GameObject leaves the frame loop with its components when the next frame
+        /// begins, as Unity destroys it at the end of the frame: none of them starts.
+        /// </summary>
+        public static void Destroy(Object target)
+        {
+            target.destroyed = true;
+        }
+
         /// <summary>
         /// The stand-in loads no scenes, so every object already lives until the program ends.
         /// </summary>

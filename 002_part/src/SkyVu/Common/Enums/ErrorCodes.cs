@@ -9,6 +9,7 @@ namespace SkyVu.Common.Enums
         Processor_UserDoesNotExist = -2,
         Get_UserDoesNotExist = -3,
         Account_InvalidCat = -4,
-        Account_GamerTagTaken = -5
+        Account_GamerTagTaken = -5,
+        Account_EmailTaken = -6
     }
 }
