@@ -221,8 +221,8 @@ public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
 
         if (www.text.Length > 0 && www.error == null)
         {
-            var toBeTrim = www.text.Replace("\"", string.Empty);
-            result = toBeTrim.Replace("\\", string.Empty);
+            result = www.text.Replace("\"", string.Empty);
+            result = result.Replace("\\", string.Empty);
 
             CheckResultForErrors(result, successCallback, failureCallback);
         }
@@ -292,10 +292,10 @@ public class SkyVuNetworkProxy : MonoBehaviour, ISkyVuNetworkProxy
         // "null" so that callers can treat it as "no entity".
         if(www.error == null && www.text.Length > 0 && www.text != "null")
         {
-            var toBeTrim = www.text.Replace("\"", string.Empty);
-            toBeTrim = toBeTrim.Replace("\\", string.Empty);
+            result = www.text.Replace("\"", string.Empty);
+            result = result.Replace("\\", string.Empty);
 
-            result = _standardEncryption.Decrypt(toBeTrim);
+            result = _standardEncryption.Decrypt(result);
 
             CheckResultForErrors(result, successCallback, failureCallback);
         }
