@@ -256,7 +256,7 @@ public class SkyVuManager : GameManager
         // This identifies the device to the back end by Unity's unique device identifier.
         DeviceSerial = SystemInfo.deviceUniqueIdentifier;
 
-        Game = SkyVu.Common.Enums.Games.BattleBearsUltimate;
+        Game = Games.BattleBearsUltimate;
 
         InGame = false;
     }
@@ -304,7 +304,7 @@ public class SkyVuManager : GameManager
     {
         if(SkyVuNetworkLogin.Instance.LoggedIn)
         {
-            CurrentDataTrackingManager.SessionStartTime = System.DateTime.Now;
+            CurrentDataTrackingManager.SessionStartTime = DateTime.Now;
         }
     }
     #endregion
