@@ -93,15 +93,15 @@ public class SkyvuNetworkLoginGUI : MonoBehaviour, IDisplayMessage
 
 
             GUILayout.Label("Buddy Requests:");
-            foreach (BuddyRequestEntity buddy in SkyVuNetworkLogin.Instance.BuddyRequests)
+            foreach (BuddyRequestEntity request in SkyVuNetworkLogin.Instance.BuddyRequests)
             {
                 // Clicking a request only acts when its status is Sent, and it accepts the
                 // request. A request in any other status does nothing when clicked.
-                if (GUILayout.Button(buddy.RequesterGamerTag))
+                if (GUILayout.Button(request.RequesterGamerTag))
                 {
-                    if (buddy.BuddyRequestStatusId == (int)BuddyRequestStatus.Sent)
+                    if (request.BuddyRequestStatusId == (int)BuddyRequestStatus.Sent)
                     {
-                        SkyVuManager.Instance.CurrentUserManager.UpdateBuddyRequest(buddy.BuddyRequestId, buddy.RequestedUserId, BuddyRequestStatus.Accepted, PrintStringMessage, PrintStringMessage);
+                        SkyVuManager.Instance.CurrentUserManager.UpdateBuddyRequest(request.BuddyRequestId, request.RequestedUserId, BuddyRequestStatus.Accepted, PrintStringMessage, PrintStringMessage);
                     }
                 }
             }
