@@ -260,8 +260,6 @@ public class SkyVuNetworkLogin
 
 			CompleteSuccessfulLogin();
 
-			var proxy = SkyVuNetworkProxy.Instance;
-
 			var category = new CategoryEntity 
 			{
 				DeviceSerial = SkyVuManager.Instance.DeviceSerial,
@@ -273,7 +271,7 @@ public class SkyVuNetworkLogin
 				UserId = SkyVuManager.Instance.CurrentUserManager.CurrentUser.UserId
 			};
 
-			proxy.CallService(Services.UserLogin, category, json => 
+			SkyVuNetworkProxy.Instance.CallService(Services.UserLogin, category, json => 
 			{
 				var result = SkyVuNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
 				if(result != null)
@@ -290,30 +288,30 @@ public class SkyVuNetworkLogin
 	#region private functions
 	private void LoginRequestCompleted(string json)
 	{
-		CategoryEntity errorEnt = SkyVuNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
+		CategoryEntity loginEnt = SkyVuNetworkProxy.Instance.GetEntity<CategoryEntity>(json);
 		
-		if (errorEnt != null)
+		if (loginEnt != null)
 		{
-			if(errorEnt.ErrorCode < 0)
+			if(loginEnt.ErrorCode < 0)
 			{
 				ErrorCodesArgs errorArgs = new ErrorCodesArgs();
 				
-				errorArgs.ec = (SkyVu.Common.Enums.ErrorCodes)errorEnt.ErrorCode;
+				errorArgs.ec = (ErrorCodes)loginEnt.ErrorCode;
 				
 				if (OnError != null)
 					OnError(this, errorArgs);
 
-				Debug.Log ("Could not log in: " + (SkyVu.Common.Enums.ErrorCodes)errorEnt.ErrorCode);
+				Debug.Log ("Could not log in: " + (ErrorCodes)loginEnt.ErrorCode);
 			}
-			else if(!string.IsNullOrEmpty(errorEnt.Catalog))
+			else if(!string.IsNullOrEmpty(loginEnt.Catalog))
 			{
 				Debug.Log ("Logged in with valid token");
 
-				PlayerPrefs.SetString("ObmeLorServerCat", errorEnt.Catalog);
+				PlayerPrefs.SetString("ObmeLorServerCat", loginEnt.Catalog);
 
 				SkyVuManager.Instance.CurrentUserManager.CurrentUser.Populate(json);
 
-				LoginRewardName = errorEnt.Aux1;
+				LoginRewardName = loginEnt.Aux1;
 
 				CompleteSuccessfulLogin();
 			}
@@ -321,14 +319,14 @@ public class SkyVuNetworkLogin
 			{
 				int? i = Parsers.ParseInt (json);
 
-				errorEnt.ErrorCode = i == null ? (int)ErrorCodes.ParseError : i.Value;
+				loginEnt.ErrorCode = i == null ? (int)ErrorCodes.ParseError : i.Value;
 				Debug.Log ("error: " + i);
 			}
 		}
 
 		if(LoginRequestCompletedEvent != null)
 		{
-			LoginRequestCompletedEvent(errorEnt != null ? errorEnt.ErrorCode : (int)ErrorCodes.ParseError);
+			LoginRequestCompletedEvent(loginEnt != null ? loginEnt.ErrorCode : (int)ErrorCodes.ParseError);
 		}
 		
 		Debug.Log("login request completed: " + json);
@@ -337,7 +335,7 @@ public class SkyVuNetworkLogin
 	{		
 		ErrorCodesArgs errorArgs = new ErrorCodesArgs ();
 		int? parsedCode = Parsers.ParseInt(json);
-		errorArgs.ec = (SkyVu.Common.Enums.ErrorCodes)(parsedCode ?? (int)ErrorCodes.ParseError);
+		errorArgs.ec = (ErrorCodes)(parsedCode ?? (int)ErrorCodes.ParseError);
 
 		if (OnError != null) {
 			OnError(this, errorArgs);
@@ -356,10 +354,10 @@ public class SkyVuNetworkLogin
             int? i = Parsers.ParseInt(json);
             errorEnt.ErrorCode = i == null ? (int)ErrorCodes.ParseError : i.Value;
 
-            CategoryEntity cat = new CategoryEntity();
-            if(cat.Populate(json))
+            CategoryEntity category = new CategoryEntity();
+            if(category.Populate(json))
             {
-                errorEnt.ErrorCode = cat.ErrorCode;
+                errorEnt.ErrorCode = category.ErrorCode;
             }
 
             ErrorCodes errCode = (ErrorCodes)errorEnt.ErrorCode;
@@ -693,9 +691,9 @@ public class SkyVuNetworkLogin
         return _buddyList.Exists(obj => obj.BigId == buddyId || obj.SmallId == buddyId);       
     }
 
-    public bool HasBuddy(string gameTag)
+    public bool HasBuddy(string gamerTag)
     {
-        return _buddyList.Exists(obj => obj.BuddyGamerTag.ToLower() == gameTag.ToLower());       
+        return _buddyList.Exists(obj => obj.BuddyGamerTag.ToLower() == gamerTag.ToLower());       
     }
     
     public void AddBuddy(string gamerTag, Action<string> success = null, Action<string> failure = null)
@@ -717,7 +715,7 @@ public class SkyVuNetworkLogin
                   }, failure);
     }
 
-	// Handless Service Errors - What should happen on particular errors from the services
+	// Handles Service Errors - What should happen on particular errors from the services
 	public void HandleServiceError(string json)
 	{
 		int? i = Parsers.ParseInt(json);
@@ -756,7 +754,7 @@ public class SkyVuNetworkLogin
     }
     #endregion
 
-	// Reguest desired user data
+	// Request desired user data
 	private void RequestUserData()
 	{
 		SkyVuManager.Instance.CurrentUserManager.GetBatchedUserData(
